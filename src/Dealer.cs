@@ -1,0 +1,9 @@
+namespace Ixdalin.RSC.Certificates
+{
+    /// <summary>
+    /// The dealer a certificate is made for.
+    /// </summary>
+    public class Dealer
+    {
+    }
+}
