@@ -111,7 +111,9 @@ namespace Ixdalin.RSC.CertificatesV0
         public virtual int StartDay
         {
             get { return _startDate.Day; }
-            set { _startDate = new DateTime(StartYear, StartMonth, value, 0, 0, 0); }
+            // XmlSerializer sets the day before the year; while the year is still 1, which has no
+            // 29 February, the leap year 4 stands in for it until the year is set.
+            set { _startDate = new DateTime(StartYear == 1 ? 4 : StartYear, StartMonth, value, 0, 0, 0); }
         }
 
         /// <summary>
@@ -140,7 +142,8 @@ namespace Ixdalin.RSC.CertificatesV0
         public virtual int ExpirationDay
         {
             get { return _expirationDate.Day; }
-            set { _expirationDate = new DateTime(ExpirationYear, ExpirationMonth, value, 23, 59, 59); }
+            // As for StartDay, a leap year stands in for the unset year 1.
+            set { _expirationDate = new DateTime(ExpirationYear == 1 ? 4 : ExpirationYear, ExpirationMonth, value, 23, 59, 59); }
         }
 
         /// <summary>

@@ -30,6 +30,8 @@ namespace Ixdalin.RSC.CertificatesV0.Tests
         private SecurityCertificate SaveAndLoad(ISecurityCertificatePersister persister)
         {
             var saved = SecurityCertificateTests.NewCertificate();
+            saved.StartDate = new DateTime(2028, 2, 29);
+            saved.ExpirationDate = new DateTime(2032, 2, 29);
             saved.PanelInfo = new PanelInfo {AreaNames = {"Ground"}, DoorNames = {"Front"}, OutputNames = {"Siren"}};
             saved.ProxyConnectionData.PhoneNumber = "555-0100";
             saved.ProxyConnectionData.Port = 7701;
