@@ -13,10 +13,10 @@ namespace Ixdalin.RSC.CertificatesV0
         private DateTime _expirationDate;
         private int _productId;
         /// <summary>
-        /// The initializer bypasses the TempPassCode setter, so a new certificate holds an empty
-        /// string, not two empty fields.
+        /// The initializer bypasses the TempPassCode setter, so it holds the three empty fields
+        /// that the setter would store and that the IpAddress, Port and Timeout setters read.
         /// </summary>
-        private string _tempPassCode = string.Empty;
+        private string _tempPassCode = ",,";
         private ProxyConnectionData _proxyConnectionData;
         private bool _isCloudCertificateType;
         private bool _isProxyCertificateType;
@@ -294,8 +294,7 @@ namespace Ixdalin.RSC.CertificatesV0
             get
             {
                 var ipAddress = string.Empty;
-                // Because the TempPassCode setter always leaves three fields, only the initial
-                // empty value takes the empty-result path.
+                // The TempPassCode setter and the initial value always leave three fields.
                 if (!string.IsNullOrEmpty(TempPassCode))
                 {
                     var array = TempPassCode.Split(',');
@@ -308,8 +307,7 @@ namespace Ixdalin.RSC.CertificatesV0
             }
             set
             {
-               // Reads fields 1 and 2 of the current TempPassCode, so TempPassCode must already
-               // hold a value that passed through its setter.
+               // Reads fields 1 and 2 of the current TempPassCode, which always holds three fields.
                var array = TempPassCode.Split(',');
                 TempPassCode = string.Format("{0},{1},{2}", value, array[1], array[2]);
             }
@@ -336,7 +334,7 @@ namespace Ixdalin.RSC.CertificatesV0
             }
             set
             {
-                // Same precondition as the IpAddress setter; the port is stored as text.
+                // As in the IpAddress setter; the port is stored as text.
                 var array = TempPassCode.Split(',');
                 TempPassCode = string.Format("{0},{1},{2}", array[0], value, array[2]);
             }
@@ -350,8 +348,8 @@ namespace Ixdalin.RSC.CertificatesV0
         {
             get
             {
-                // Used when TempPassCode is empty or its third field is blank, so "a,b," gives
-                // 500.
+                // Used when the third TempPassCode field is blank, so "a,b," and a new certificate
+                // give 500.
                 const int defaultTimeout = 500;
                 var timeout = string.Empty;
                 if (!string.IsNullOrEmpty(TempPassCode))
@@ -374,8 +372,7 @@ namespace Ixdalin.RSC.CertificatesV0
             set
             {
                 var array = TempPassCode.Split(',');
-                // Written back as the third TempPassCode field; the same precondition as the
-                // IpAddress setter applies.
+                // Written back as the third TempPassCode field, as in the IpAddress setter.
                 TempPassCode = string.Format("{0},{1},{2}", array[0], array[1], value);
             }
         }

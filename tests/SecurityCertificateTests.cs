@@ -88,6 +88,9 @@ namespace Ixdalin.RSC.CertificatesV0.Tests
             var certificate = new SecurityCertificate();
 
             Assert.Equal((string.Empty, string.Empty, 500), (certificate.IpAddress, certificate.Port, certificate.Timeout));
+
+            certificate.IpAddress = "localhost";
+            Assert.Equal("localhost,,", certificate.TempPassCode);
         }
 
         [Fact]
