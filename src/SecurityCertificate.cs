@@ -393,10 +393,11 @@ namespace Ixdalin.RSC.CertificatesV0
 
         public override string ToString()
         {
-            // PanelUser is shown through its own ToString, which leaves out the user passcode.
+            // PanelUser is shown through its own ToString, which leaves out the user passcode; the
+            // data lock code, RPS passcode and encryption key are masked too.
             return string.Format(
-                "PanelName: {0}, Guid: {1} Address: {2}:{3}, PanelType: {4}, DataLockCode: {5}, RpsPasscode: {6}, EncryptionKey: {7}, StartDate: {8}, ExpieDate: {9}, User: {10}, Account Number: {11}, TempPassCode: {12}, Timeout: {13}",
-                PanelName, CertificateGuid, IpAddress, Port, ProductId, DataLockCode, RpsPasscode, EncryptionKey, StartDate, ExpirationDate, PanelUser, AccountNumber, TempPassCode, Timeout);
+                "PanelName: {0}, Guid: {1} Address: {2}:{3}, PanelType: {4}, DataLockCode: ****, RpsPasscode: ****, EncryptionKey: ****, StartDate: {5}, ExpieDate: {6}, User: {7}, Account Number: {8}, TempPassCode: {9}, Timeout: {10}",
+                PanelName, CertificateGuid, IpAddress, Port, ProductId, StartDate, ExpirationDate, PanelUser, AccountNumber, TempPassCode, Timeout);
         }
 
         #region Equality override methods

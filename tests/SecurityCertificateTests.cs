@@ -153,7 +153,7 @@ namespace Ixdalin.RSC.CertificatesV0.Tests
         }
 
         [Fact]
-        public void ToStringShowsNameAddressDatesAndUserButNoUserPasscode()
+        public void ToStringShowsNameAddressDatesAndUserButNoSecrets()
         {
             var certificate = NewCertificate();
 
@@ -165,6 +165,7 @@ namespace Ixdalin.RSC.CertificatesV0.Tests
             Assert.Contains("ExpieDate: " + certificate.ExpirationDate + ",", text);
             Assert.Contains("User: UserIndex: 3, UserName: Front desk,", text);
             Assert.DoesNotContain("1234", text);
+            Assert.Contains("DataLockCode: ****, RpsPasscode: ****, EncryptionKey: ****,", text);
         }
 
         private class DerivedCertificate : SecurityCertificate
