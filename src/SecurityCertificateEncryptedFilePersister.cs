@@ -63,7 +63,7 @@ namespace Ixdalin.RSC.CertificatesV0
         /// <returns>A SecurityCertificate</returns>
         public SecurityCertificate DecryptAndDeserializeSecurityCertificate(string filename)
         {
-            using (FileStream input = File.Open(filename, FileMode.Open))
+            using (FileStream input = File.Open(filename, FileMode.Open, FileAccess.Read, FileShare.Read))
             {
                 // A wrong key or IV, or a changed file, typically surfaces as
                 // CryptographicException or as InvalidOperationException from Deserialize.

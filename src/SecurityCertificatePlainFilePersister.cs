@@ -43,7 +43,7 @@ namespace Ixdalin.RSC.CertificatesV0
         public SecurityCertificate DecryptAndDeserializeSecurityCertificate(string filename)
         {
             // FileMode.Open throws FileNotFoundException when the file is missing.
-            using (FileStream input = File.Open(filename, FileMode.Open))
+            using (FileStream input = File.Open(filename, FileMode.Open, FileAccess.Read, FileShare.Read))
             {
                     XmlSerializer xmlSerializer = new XmlSerializer(typeof(SecurityCertificate));
                     // DTDs are refused and no resolver is set, so a DOCTYPE in the file throws
