@@ -208,18 +208,18 @@ namespace Ixdalin.RSC.CertificatesV0
                 // Always stores exactly three fields, address, port and timeout: "a" becomes
                 // "a,,", "a,b" becomes "a,b," and fields past the third are dropped. A null value
                 // throws.
-                string[] temp = value.Split(',');
-                if (temp.Length == 1)
+                string[] fields = value.Split(',');
+                if (fields.Length == 1)
                 {
-                    _tempPassCode = string.Format("{0},,", temp[0]);   
+                    _tempPassCode = string.Format("{0},,", fields[0]);   
                 }
-                else if (temp.Length == 2)
+                else if (fields.Length == 2)
                 {
-                    _tempPassCode = string.Format("{0},{1},", temp[0], temp[1]);
+                    _tempPassCode = string.Format("{0},{1},", fields[0], fields[1]);
                 }
                 else
                 {
-                    _tempPassCode = string.Format("{0},{1},{2}", temp[0], temp[1], temp[2]);
+                    _tempPassCode = string.Format("{0},{1},{2}", fields[0], fields[1], fields[2]);
                 }
             }
         }
@@ -297,10 +297,10 @@ namespace Ixdalin.RSC.CertificatesV0
                 // The TempPassCode setter and the initial value always leave three fields.
                 if (!string.IsNullOrEmpty(TempPassCode))
                 {
-                    var array = TempPassCode.Split(',');
-                    if (array.Length == 3)
+                    var fields = TempPassCode.Split(',');
+                    if (fields.Length == 3)
                     {
-                        ipAddress = array[0];
+                        ipAddress = fields[0];
                     }
                 }
                 return ipAddress;
@@ -308,8 +308,8 @@ namespace Ixdalin.RSC.CertificatesV0
             set
             {
                // Reads fields 1 and 2 of the current TempPassCode, which always holds three fields.
-               var array = TempPassCode.Split(',');
-                TempPassCode = string.Format("{0},{1},{2}", value, array[1], array[2]);
+               var fields = TempPassCode.Split(',');
+                TempPassCode = string.Format("{0},{1},{2}", value, fields[1], fields[2]);
             }
         }
 
@@ -324,10 +324,10 @@ namespace Ixdalin.RSC.CertificatesV0
                 var port = string.Empty;
                 if (!string.IsNullOrEmpty(TempPassCode))
                 {
-                    var array = TempPassCode.Split(',');
-                    if (array.Length == 3)
+                    var fields = TempPassCode.Split(',');
+                    if (fields.Length == 3)
                     {
-                        port = array[1];
+                        port = fields[1];
                     }
                 }
                 return port;
@@ -335,8 +335,8 @@ namespace Ixdalin.RSC.CertificatesV0
             set
             {
                 // As in the IpAddress setter; the port is stored as text.
-                var array = TempPassCode.Split(',');
-                TempPassCode = string.Format("{0},{1},{2}", array[0], value, array[2]);
+                var fields = TempPassCode.Split(',');
+                TempPassCode = string.Format("{0},{1},{2}", fields[0], value, fields[2]);
             }
         }
         
@@ -354,10 +354,10 @@ namespace Ixdalin.RSC.CertificatesV0
                 var timeout = string.Empty;
                 if (!string.IsNullOrEmpty(TempPassCode))
                 {
-                    var array = TempPassCode.Split(',');
-                    if (array.Length == 3)
+                    var fields = TempPassCode.Split(',');
+                    if (fields.Length == 3)
                     {
-                        timeout = array[2];
+                        timeout = fields[2];
                     }
                 }
 
@@ -371,9 +371,9 @@ namespace Ixdalin.RSC.CertificatesV0
             }
             set
             {
-                var array = TempPassCode.Split(',');
+                var fields = TempPassCode.Split(',');
                 // Written back as the third TempPassCode field, as in the IpAddress setter.
-                TempPassCode = string.Format("{0},{1},{2}", array[0], array[1], value);
+                TempPassCode = string.Format("{0},{1},{2}", fields[0], fields[1], value);
             }
         }
 
