@@ -48,10 +48,10 @@ namespace Ixdalin.RSC.CertificatesV0
             using (var output = File.Open(filename, FileMode.Create))
             {
                 // Encrypt, then Serialize the Good-stuff
-                using (CryptoStream cryptic = new CryptoStream(output, _algorithm.CreateEncryptor(), CryptoStreamMode.Write))
+                using (CryptoStream cryptoStream = new CryptoStream(output, _algorithm.CreateEncryptor(), CryptoStreamMode.Write))
                 {
                     XmlSerializer xmlSerializer = new XmlSerializer(typeof(SecurityCertificate));
-                    xmlSerializer.Serialize(cryptic, securityCertificate);
+                    xmlSerializer.Serialize(cryptoStream, securityCertificate);
                 }
             }
         }
@@ -67,13 +67,13 @@ namespace Ixdalin.RSC.CertificatesV0
             {
                 // A wrong key or IV, or a changed file, typically surfaces as
                 // CryptographicException or as InvalidOperationException from Deserialize.
-                using (CryptoStream cryptic = new CryptoStream(input, _algorithm.CreateDecryptor(), CryptoStreamMode.Read))
+                using (CryptoStream cryptoStream = new CryptoStream(input, _algorithm.CreateDecryptor(), CryptoStreamMode.Read))
                 {
                     XmlSerializer xmlSerializer = new XmlSerializer(typeof(SecurityCertificate));
                     // DTDs are refused and no resolver is set, so a DOCTYPE throws XmlException
                     // and nothing outside the file is fetched.
                     var settings = new XmlReaderSettings {DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null};
-                    using (var reader = XmlReader.Create(cryptic, settings))
+                    using (var reader = XmlReader.Create(cryptoStream, settings))
                     {
                         return (SecurityCertificate) xmlSerializer.Deserialize(reader);
                     }
